@@ -70,10 +70,10 @@ public class PlayerScript : MonoBehaviour {
 		else if(dead){
 			timer -= Time.deltaTime;
 			if(timer <= 0){
-				// Death frames play once and the animation halts without showing the last frame.
+				// Death frames play once, each shown, and the animation halts on the last.
 				if(tracker+1 < death.Length){
-					GetComponent<SpriteRenderer>().sprite = death[tracker];
 					tracker++;
+					GetComponent<SpriteRenderer>().sprite = death[tracker];
 					
 					timer = animtime;
 				}
