@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public static class Host {
 
-	public static int level;
+	static int level;
 
 	static void Main () {
 		Begin ();
