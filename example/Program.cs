@@ -36,8 +36,8 @@ public static class Host {
 			Input.held = new HashSet<string> (words);
 			Input.pressed = new HashSet<string> (i > 0 ? new string[0] : words.Select (w => w == "left" ? "mouse 0" : w == "right" ? "mouse 1" : w));
 			GameObject player = GameObject.Find ("Player");
-			List<GameObject> floors = Scene.All ().Where (g => g.tag == "Floor").ToList ();
 			if (player != null) {
+				List<GameObject> floors = Scene.All ().Where (g => g.tag == "Floor").ToList ();
 				Contact (player, "OnCollisionStay2D", new Collision2D { gameObject = floors [0] });
 				if (i == 0 && words.Contains ("floor"))
 					Contact (floors.Last ().transform.GetChild (0).gameObject, "OnTriggerEnter2D", player.GetComponent<BoxCollider2D> ());
