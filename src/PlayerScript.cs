@@ -127,7 +127,7 @@ public class PlayerScript : MonoBehaviour {
 
 	void EnableMovement(){
 		acs.AddCount ();
-		canMove = true;
+		canMove = !dead;
 	}
 
 	public void Die(){

@@ -18,7 +18,14 @@ public class SpearScript : MonoBehaviour {
 		control = GameObject.Find ("Canvas/WaterBar").GetComponent<ControlScript> ();
 
 		// Spears that miss are removed after 10 seconds.
-		Destroy (gameObject, 10);
+		Invoke ("RemoveIfMissed", 10);
+	}
+
+	void RemoveIfMissed(){
+		// A spear stuck in an animal stays with it.
+		if(transform.parent == null){
+			Destroy (gameObject);
+		}
 	}
 	
 	// Update is called once per frame

@@ -132,7 +132,8 @@ public class HuntTests {
 		Assert.Equal (1, SpearScript.kills);
 		Assert.Null (deer.GetComponent<BoxCollider2D> ());
 		float gap = spear.transform.position.x - deer.transform.position.x;
-		Host.Run ("30");
+		Host.Run ("630");
+		Assert.Contains (spear, Spears);
 		Assert.Equal (gap, spear.transform.position.x - deer.transform.position.x, 3);
 		Kill (1);
 		Assert.Equal (2, SpearScript.kills);
@@ -172,9 +173,13 @@ public class HuntTests {
 	public void WithoutWaterInTheDroughtThePlayerDiesOnceAndTheCreditsFollow () {
 		Host.Run ("d 30");
 		Kill (1);
-		Host.Run ("1400");
+		Host.Run ("1320");
+		Host.Run ("s");
+		Host.Run ("100");
+		Host.Run ("d left");
 		Assert.Equal (0, Water);
 		Assert.Equal (0, Get<Rigidbody2D> ("Player").velocity.x);
+		Assert.Single (Spears);
 		Assert.Equal ("death3", Frame (GameObject.Find ("Player")));
 		Host.Run ("300");
 		Assert.Null (GameObject.Find ("Player"));
